@@ -37,9 +37,7 @@ namespace Particles
 
                 // With three colours and age 0.5, index is 1 and colours 1 and 2 are blended.
                 int index = (int)(age * (colors.Length - 1));
-                // Multiplies by Length rather than Length - 1, so blend can exceed 1 and index + 1
-                // reaches past the array as age nears 1.
-                double blend = age * colors.Length - index;
+                double blend = age * (colors.Length - 1) - index;
 
                 return Color.Lerp(colors[index], colors[index + 1], (float)blend);
             }

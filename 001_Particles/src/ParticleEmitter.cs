@@ -52,6 +52,11 @@ namespace Particles
             // it updates, rather than being drawn with age past 1.
             while(particles.First != null && particles.First.Value.RemainingLifeTime < gameTime.ElapsedGameTime.TotalMilliseconds)
                 particles.RemoveFirst();
+
+            // Raised on every update after the last particle goes, not once, so handlers may run
+            // repeatedly.
+            if(IsStopping && particles.Count == 0 && OnStopped != null)
+                OnStopped(this, EventArgs.Empty);
             if( particles.Count == 0 )
                 return;
             LinkedListNode<Particle> node = particles.First;
@@ -63,21 +68,12 @@ namespace Particles
                 if( node.Next.Value.RemainingLifeTime < gameTime.ElapsedGameTime.TotalMilliseconds )
                 {
                     particles.Remove(node.Next);
-                    // After a removal node.Next is already the following particle; advancing here
-                    // skips its lifetime check and update for this frame.
-                    if( node.Next == null )
-                        break;
-                    node = node.Next;
+                    // node.Next is now the following particle, checked on the next pass.
                     continue;
                 }
                 node.Next.Value.Update(gameTime);
                 node = node.Next;
             }
-
-            // Raised on every update after the last particle goes, not once, so handlers may run
-            // repeatedly.
-            if(IsStopping && particles.Count == 0 && OnStopped != null)
-                OnStopped(this, EventArgs.Empty);
         }
 
         public void Draw( GameTime gameTime, SpriteBatch spriteBatch )

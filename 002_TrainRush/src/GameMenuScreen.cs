@@ -17,6 +17,7 @@ namespace TrainRush
             : base(sM, visible: true, transparant: true)
         {
             this.game = game;
+            backgroundSprite = null;
 
             SpriteFont h1 = content.Load<SpriteFont>("Fonts/MenuHeaderFont");
 

@@ -2,7 +2,6 @@ using AppManager.Environment;
 using AppManager.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using TrainRush.ActionTypes;
 
 namespace TrainRush
 {

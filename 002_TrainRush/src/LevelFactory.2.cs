@@ -6,10 +6,8 @@ using AppManager;
 
 namespace TrainRush
 {
-    static class LevelFactory
+    internal static partial class LevelFactory
     {
-        public enum GameMode { NORMAL, SURVIVAL };
-
         private static ContentLibrary content;
 
         public static void Initialize(ContentLibrary content)

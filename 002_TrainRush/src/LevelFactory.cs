@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 
 namespace TrainRush
 {
-  public class LevelFactory
+  internal static partial class LevelFactory
 	{
 		public enum GameMode {
 			/// <summary>

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using AppManager.Environment;
 using Microsoft.Xna.Framework.Graphics;
 using AppManager;
-using AppManager.States;
 using Microsoft.Xna.Framework;
-using AppManager.StateEvents;
 using AppManager.Helpers;
 using Microsoft.Xna.Framework.Input;
 

@@ -2,9 +2,8 @@ using System;
 using AppManager.Environment;
 using Microsoft.Xna.Framework.Graphics;
 using AppManager;
-using AppManager.States;
 using Microsoft.Xna.Framework;
-using AppManager.StateEvents;
+using Particles;
 using AppManager.Helpers;
 using Microsoft.Xna.Framework.Input;
 

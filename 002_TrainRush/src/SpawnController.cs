@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using AppManager.Helpers;
 using Microsoft.Xna.Framework;
+using Particles;
 using AppManager.Environment;
 
 namespace TrainRush

@@ -1,9 +1,9 @@
 using System;
 using Microsoft.Xna.Framework;
+using Particles;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using System.Collections.Generic;
 using System.Linq;

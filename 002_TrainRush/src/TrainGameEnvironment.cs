@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Particles;
+using AppManager;
 using AppManager.Environment;
 using AppManager.Helpers;
 
