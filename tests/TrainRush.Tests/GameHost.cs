@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -42,7 +43,10 @@ namespace TrainRush.Tests
 
         public static List<Screen> Stack { get { return Private<List<Screen>>(Screens, "screens"); } }
 
-        public static Screen Top { get { return Stack[Stack.Count - 1]; } }
+        /// <summary>
+        /// The screen that gets the input: overlays stay above the others.
+        /// </summary>
+        public static Screen Top { get { return Stack.OfType<Overlay>().LastOrDefault() ?? Stack.Last(); } }
 
         /// <summary>
         /// Runs the action on the game's thread, making the game first if there is none.
