@@ -32,7 +32,7 @@ namespace AppManager.Web
             {
                 message.Content = new StringContent(body, Encoding.UTF8, "application/json");
                 message.Headers.Add("X-Game-Id", gameId);
-                // The server checks the body against the hash of the body and the shared key.
+                // Signed with a hash of the body and the shared key.
                 message.Headers.Add("X-Signature", Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(body + secretKey))));
 
                 using (HttpResponseMessage response = client.Send(message))
