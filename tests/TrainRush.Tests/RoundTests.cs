@@ -129,12 +129,10 @@ namespace TrainRush.Tests
                 for (int tries = 0; ; tries++)
                 {
                     Assert.True(tries < 20);
-                    loco = tries == 0 ? round.NextLoco() : null;
-                    if (loco == null)
-                    {
+                    // The round's own first pulse brings the first train.
+                    if (tries > 0)
                         round.Pulse();
-                        loco = round.NextLoco();
-                    }
+                    loco = round.NextLoco();
                     int score = round.Environment.Score;
                     bool right = Round.Exits(loco);
                     int parts = round.RunOut(loco);
