@@ -237,6 +237,48 @@ namespace TrainRush.Tests
         }
 
         [Fact]
+        public void WhenTheEndMessageGoesARoundWithAScoreAsksForANameAndOneWithoutLeaves()
+        {
+            GameHost.Run(() =>
+            {
+                Settings.Get.ShowTutorial = false;
+                Settings.Get.OnlineScores = false;
+                foreach (int score in new[] { 30, 0 })
+                {
+                    GameHost.Reset();
+                    // Play Game, then Easy
+                    GameHost.Choose(0);
+                    GameHost.Choose(1);
+                    GameScreen game = Assert.IsType<GameScreen>(GameHost.Top);
+                    TrainGameEnvironment environment = GameHost.Private<TrainGameEnvironment>(game, "environment");
+                    for (int frame = 0; !environment.Parts.Any(); frame++)
+                    {
+                        Assert.True(frame < 100);
+                        GameHost.Frame(new KeyboardState(), new MouseState(), 100);
+                    }
+                    // Ended as a crash ends it; the crash itself is the test above.
+                    environment.IncreaseScore(score);
+                    environment.GoGameOver(environment.Parts.First());
+                    GameHost.Frame(new KeyboardState(), new MouseState(), 1100);
+                    Assert.Same(game, GameHost.Top);
+
+                    GameHost.Press(Keys.Space);
+                    if (score > 0)
+                    {
+                        Assert.IsType<EnterHighScoreScreen>(GameHost.Top);
+                        Assert.Contains(game, GameHost.Stack);
+                    }
+                    else
+                    {
+                        Assert.IsType<LevelSelectScreen>(GameHost.Top);
+                        Assert.DoesNotContain(game, GameHost.Stack);
+                    }
+                }
+                GameHost.Reset();
+            });
+        }
+
+        [Fact]
         public void RoundRules()
         {
             // Rectangles overlap or not once turned.

@@ -195,6 +195,31 @@ namespace TrainRush.Tests
         }
 
         [Fact]
+        public void HighscoresShowEachLevelsLocalScoresAndResetEmptiesThem()
+        {
+            GameHost.Run(() =>
+            {
+                GameHost.Reset();
+                Settings.Get.OnlineScores = false;
+                Settings.Get.SetHighScores(LevelFactory.GameMode.NORMAL, 0, table(90));
+                Settings.Get.SetHighScores(LevelFactory.GameMode.NORMAL, 1, table(60, 40));
+                GameHost.Choose(1);
+                HighscoreScreen screen = Assert.IsType<HighscoreScreen>(GameHost.Top);
+                Func<string[]> lines = () => GameHost.Private<ParagraphList>(screen, "text")[0].Text.Split(System.Environment.NewLine);
+                Assert.Equal(new[] { "P0: 90", "0" }, lines().Take(2));
+
+                // Back, game mode, level, Reset highscores
+                GameHost.Choose(2);
+                Assert.Equal(new[] { "P0: 60", "P1: 40", "0" }, lines().Take(3));
+                GameHost.Choose(3);
+                Assert.All(lines(), line => Assert.Equal("0", line));
+                Assert.All(Settings.Get.GetHighScores(LevelFactory.GameMode.NORMAL, 0), h => Assert.Equal(0, h.Score));
+                GameHost.Choose(0);
+                Assert.IsType<TitleScreen>(GameHost.Top);
+            });
+        }
+
+        [Fact]
         public void HandEditedHighscoreIsCaughtAtStart()
         {
             GameHost.Run(() =>
