@@ -30,13 +30,14 @@ namespace Particles
         {
             get
             {
-                if( colors.Length == 0 )
+                if( colors == null || colors.Length == 0 )
                     return Color.Transparent;
                 if( colors.Length == 1 )
                     return colors[0];
 
-                // With three colours and age 0.5, index is 1 and colours 1 and 2 are blended.
-                int index = (int)(age * (colors.Length - 1));
+                // With three colours and age 0.5, index is 1 and colours 1 and 2 are blended; at age 1
+                // the last pair is used, blended fully to the last colour.
+                int index = System.Math.Min((int)(age * (colors.Length - 1)), colors.Length - 2);
                 double blend = age * (colors.Length - 1) - index;
 
                 return Color.Lerp(colors[index], colors[index + 1], (float)blend);

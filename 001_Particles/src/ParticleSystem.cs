@@ -36,6 +36,12 @@ namespace Particles
         {
             ParticleEmitter emitter = new ParticleEmitter(this, factory, offset);
             emitters.AddLast(emitter);
+            // One added after Stop stops at once, and goes like the others.
+            if( stopping )
+            {
+                emitter.Stop();
+                emitter.OnStopped += removeEmitter;
+            }
             return emitter;
         }
 
@@ -60,8 +66,6 @@ namespace Particles
         public void Stop()
         {
             stopping = true;
-            // Only emitters present now are subscribed; one added after Stop keeps spawning and is
-            // never removed.
             foreach( ParticleEmitter emitter in emitters )
             {
                 emitter.Stop();

@@ -78,6 +78,11 @@ namespace TrainRush.Tests
             Assert.Equal(grey, particle.Colour);
             particle.Update(step(50));
             Assert.Equal(grey, particle.Colour);
+            particle.Update(step(25));
+            Assert.Equal(Color.Black, particle.Colour);
+
+            // A factory's gradient left unset draws nothing.
+            Assert.Equal(Color.Transparent, new Probe(null).Colour);
         }
     }
 }
