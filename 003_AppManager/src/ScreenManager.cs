@@ -17,6 +17,7 @@ namespace AppManager
         private Game game;
         private GraphicsDeviceManager graphics;
         private List<Screen> screens = new List<Screen>();
+        private bool messageUp;
 
         public ContentLibrary Content { get; private set; }
 
@@ -65,11 +66,13 @@ namespace AppManager
         internal bool HasInput(Screen screen)
         {
             List<Screen> current = stack();
-            return !MessageScreen.Visible && current.Count > 0 && current[current.Count - 1] == screen;
+            return !messageUp && !MessageScreen.Visible && current.Count > 0 && current[current.Count - 1] == screen;
         }
 
         public void Update(GameTime gameTime)
         {
+            // The key or click that closes a message goes no further this frame.
+            messageUp = MessageScreen.Visible;
             MessageScreen.Update(gameTime);
 
             // Screens added or removed from here on only count from the next frame.
@@ -77,7 +80,7 @@ namespace AppManager
             if (current.Count == 0)
                 return;
 
-            if (!MessageScreen.Visible && InputManager.IsKeyHit(Keys.Escape))
+            if (!messageUp && InputManager.IsKeyHit(Keys.Escape))
                 current[current.Count - 1].OnEscapePress();
 
             foreach (Screen screen in uncovered(current))

@@ -262,7 +262,8 @@ namespace TrainRush.Tests
                     GameHost.Frame(new KeyboardState(), new MouseState(), 1100);
                     Assert.Same(game, GameHost.Top);
 
-                    GameHost.Press(Keys.Space);
+                    // Escape closes the message and does not also pause the round.
+                    GameHost.Press(Keys.Escape);
                     if (score > 0)
                     {
                         Assert.IsType<EnterHighScoreScreen>(GameHost.Top);
