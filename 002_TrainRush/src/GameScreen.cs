@@ -147,6 +147,10 @@ namespace TrainRush
 			Remove();
 			// The theme is stopped at once so it does not keep playing behind the next screen.
 			cue.Stop(AudioStopOptions.Immediate);
+			cue.Dispose();
+			soundBank.Dispose();
+			waveBank.Dispose();
+			audioEngine.Dispose();
 		}
 	}
 }

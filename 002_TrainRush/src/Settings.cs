@@ -208,8 +208,8 @@ namespace TrainRush
 			System.Collections.Generic.List<byte> bytes = new System.Collections.Generic.List<byte>();
 			for (int i = 0; i < base64.Length; i++)
 				bytes.AddRange(System.BitConverter.GetBytes(base64[i]));
-			HashAlgorithm hasher = new SHA1CryptoServiceProvider();
-			return System.BitConverter.ToString(hasher.ComputeHash(bytes.ToArray())).Replace("-", "");
+			using (HashAlgorithm hasher = new SHA1CryptoServiceProvider())
+				return System.BitConverter.ToString(hasher.ComputeHash(bytes.ToArray())).Replace("-", "");
 		}
 
         public bool Load()

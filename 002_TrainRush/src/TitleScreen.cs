@@ -82,12 +82,13 @@ namespace TrainRush
         }
 
         /// <summary>
-        /// Called after the resolution changes; recomputes the menu width and lays the items out
-        /// again. MenuOffset is left as it was.
+        /// Called after the resolution changes; recomputes the menu width and its place at the
+        /// bottom edge, and lays the items out again.
         /// </summary>
         public override void OnApplyGraphics()
         {
             MenuSize = new Vector2(screenManager.ScreenResolution.X - 120, 300);
+            MenuOffset = new Vector2(60, screenManager.ScreenResolution.Y - MenuSize.Y);
 
             base.FastLayout(this.FavMenuItem);
         }

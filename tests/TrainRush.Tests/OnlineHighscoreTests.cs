@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using AppManager;
 using TrainRush.Highscores;
@@ -27,6 +28,9 @@ namespace TrainRush.Tests
         public void ScoresGoToTheServerAndComeBackRankedOrFailWithoutIt()
         {
             GameHost.Run(() => { Settings.Get.OnlineScores = true; });
+            // Asked for before the manager's first load has begun, the scores read as loading.
+            typeof(HighscoreManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Assert.Equal("Loading highscores...", list());
             HighscoreServer.Server server = new HighscoreServer.Server();
             server.Start(GameHost.ProxyPort);
             try

@@ -1,6 +1,8 @@
 using System;
 using AppManager.Web;
 using System.Threading;
+using System.Runtime.CompilerServices;
+using System.Globalization;
 
 namespace TrainRush.Highscores
 {
@@ -33,7 +35,7 @@ namespace TrainRush.Highscores
             }
         }
 
-        public static State ManagerState { get { return instance.managerState; } }
+        public static State ManagerState { get { return Instance.managerState; } }
 
         private HighscoreManager()
         {
@@ -41,10 +43,14 @@ namespace TrainRush.Highscores
                 "YOUR_GAME_ID", "YOUR_SECRET_KEY");
             highscores = new Highscore[gameModeCount, levelIDCount][];
 
-            // Loading runs on a pool thread so the constructor returns at once.
+            // Loading runs on a pool thread so the constructor returns at once; until it is done
+            // the tables read as loading.
+            managerState = State.LOADING;
             ThreadPool.QueueUserWorkItem(loadScores);
         }
 
+        // One load at a time, so a reload after a new score cannot overlap the first load.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void loadScores(Object state)
         {
             this.managerState = State.LOADING;
@@ -76,7 +82,7 @@ namespace TrainRush.Highscores
                             String[] scores = values[k].Split(',');
 
                             highscores[i, j][k] = new Highscore(scores[0],
-                                int.Parse(scores[1]), TimeSpan.FromSeconds(double.Parse(scores[2])),
+                                int.Parse(scores[1]), TimeSpan.FromSeconds(double.Parse(scores[2], CultureInfo.InvariantCulture)),
                                 (LevelFactory.GameMode)i, j);
                         }
                     }
@@ -92,7 +98,7 @@ namespace TrainRush.Highscores
 
         public static void SetScore(string name, LevelFactory.GameMode gameMode, int levelID, int score, TimeSpan time)
         {
-            WaitCallback waiter = new WaitCallback(instance.setScore);
+            WaitCallback waiter = new WaitCallback(Instance.setScore);
             // Fields go in the order setScore reads them; time is cut to whole seconds, so 75.9 s
             // is sent as "75".
             ThreadPool.QueueUserWorkItem(waiter, new string[] { name, ((int)gameMode).ToString(), levelID.ToString(), score.ToString(), ((int)time.TotalSeconds).ToString() });

@@ -58,7 +58,7 @@ namespace TrainRush.Particles
             {
                 explosion.Stop();
 
-                factory = new ParticleFactory();
+                ParticleFactory factory = new ParticleFactory();
                 {
                     factory.Texture = particle;
                     factory.AverageLifeSpan = 3000;
