@@ -97,8 +97,8 @@ namespace TrainRush
 			Settings settings = Settings.Get;
 			settings.GoOnDrag = miGoOnDrag.SelectedIndex == 0;
 			settings.MusicVolume = miMusicVolume.SelectedIndex * 10;
-			// Choosing No turns ShowTutorial off, not just leaves it unchanged.
-			settings.ShowTutorial = (miResetTutorial.SelectedIndex == 0);
+			// Yes shows the tutorial again; No leaves it as it was.
+			settings.ShowTutorial |= (miResetTutorial.SelectedIndex == 0);
 			settings.OnlineScores = (miOnlineScores.SelectedIndex == 0);
 
 			// Only updates the in-memory settings; writing the file is left to Settings.Save.

@@ -106,6 +106,7 @@ namespace TrainRush.Tests
                 Settings settings = Settings.Get;
                 settings.GoOnDrag = true;
                 settings.MusicVolume = 100;
+                settings.ShowTutorial = true;
 
                 // Go on drag, Music volume, Enable online scores, Reset Tutorial, Save, Cancel
                 GameHost.Screens.AddScreen(new SettingsScreen(GameHost.Screens));
@@ -121,6 +122,8 @@ namespace TrainRush.Tests
                 Assert.IsType<TitleScreen>(GameHost.Top);
                 Assert.False(settings.GoOnDrag);
                 Assert.Equal(0, settings.MusicVolume);
+                // Reset Tutorial left at No keeps a tutorial still to come.
+                Assert.True(settings.ShowTutorial);
 
                 settings.GoOnDrag = true;
                 settings.MusicVolume = 100;
