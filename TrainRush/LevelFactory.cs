@@ -1,18 +1,32 @@
+using AppManager.Helpers;
+using AppManager.Environment;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
+using AppManager;
 
 namespace TrainRush
 {
-  internal static partial class LevelFactory
-	{
-		public enum GameMode {
-			/// <summary>
-			/// Timed mode; ends when time runs out and the track is clear.
-			/// </summary>
-			NORMAL,
-			/// <summary>
-			/// Ends only on a crash.
-			/// </summary>
-			SURVIVAL
-		}
-  }
+    internal static partial class LevelFactory
+    {
+        private static ContentLibrary content;
+
+        public static void Initialize(ContentLibrary content)
+        {
+            LevelFactory.content = content;
+        }
+
+        public static TrainGameEnvironment Create(int amntRails = 3, int levelNameId = 0, GameMode gameMode = GameMode.NORMAL)
+        {
+            TrainGameEnvironment result = new TrainGameEnvironment(content, gameMode, levelNameId);
+
+            for (int i = 0; i < amntRails; i++)
+            {
+                // Spaces the rails 70 px apart, centred on y = 305 less 35. With three rails: 200,
+                // 270 and 340.
+                result.AddHorizontalRail(305 + 70 * i - amntRails * 35, i + 1);
+            }
+
+            return result;
+        }
+    }
 }
