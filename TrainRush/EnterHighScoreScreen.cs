@@ -41,7 +41,7 @@ namespace TrainRush
             string spaces = Environment.NewLine;
             // Measures the text up to the nameIndex-th line break, plus one more line, so the
             // textbox lands on the new entry's row.
-            if (nameIndex > 0) spaces = text[0].Text.Substring(0, customIndexOf(text[0].Text, Environment.NewLine, nameIndex)) + Environment.NewLine;
+            if (nameIndex > 0) spaces = text[0].Text.Substring(0, indexOfNth(text[0].Text, Environment.NewLine, nameIndex)) + Environment.NewLine;
 
             tbHSName.Position = text.Position + new Vector2(0, (int)headerFont.MeasureString(text[0].Header).Y + (int)text.Font.MeasureString(spaces).Y);
             // The top row has nothing above it. The one-line height measured from a lone newline
@@ -51,7 +51,7 @@ namespace TrainRush
             tbHSName.SelectedColour = Color.Black;
         }
 
-        private static int customIndexOf(string source, string toFind, int position)
+        private static int indexOfNth(string source, string toFind, int position)
         {
             // Index of the position-th occurrence, or -1 if there are fewer or position is 0. E.g.
             // "a\nb\nc" with position 2 gives 3.
@@ -88,9 +88,9 @@ namespace TrainRush
             {
                 string errorMessage = "There was a problem with online highscores. Your score will only be saved locally.";
                 SpriteFont detailsFont = content.Load<SpriteFont>("Fonts/ParagraphFont");
-                Vector2 strangeSize = detailsFont.MeasureString(errorMessage);
+                Vector2 messageSize = detailsFont.MeasureString(errorMessage);
 
-                spriteBatch.DrawString(detailsFont, errorMessage, new Vector2(0.5f * (screenManager.ScreenResolution.X - strangeSize.X), screenManager.ScreenResolution.Y - 40), Color.DarkRed);
+                spriteBatch.DrawString(detailsFont, errorMessage, new Vector2(0.5f * (screenManager.ScreenResolution.X - messageSize.X), screenManager.ScreenResolution.Y - 40), Color.DarkRed);
             }
 
             text.Draw(spriteBatch, gameTime);

@@ -178,7 +178,7 @@ namespace TrainRush
 			}
 		}
 
-        public bool PointlessVariable = true;
+        public bool BonusWagonAvailable = true;
 
         private Settings()
         {
@@ -192,7 +192,7 @@ namespace TrainRush
 		/// </summary>
 		private string calcScoreHash()
 		{
-			string base64 = "";
+			string scoreText = "";
 			for (int mode = 0; mode <= 1; mode++)
 			{
 				for (int level = 0; level <= 3; level++)
@@ -200,14 +200,14 @@ namespace TrainRush
 					Highscore[] hs = GetHighScores((LevelFactory.GameMode)mode, level);
 					for (int i = 0; i < hs.Length; i++)
 					{
-						base64 += hs[i].ToString().ToLower();
+						scoreText += hs[i].ToString().ToLower();
 					}
 				}
 			}
-			base64.Insert(9, "SALT_PLACEHOLDER");
+			scoreText.Insert(9, "SALT_PLACEHOLDER");
 			System.Collections.Generic.List<byte> bytes = new System.Collections.Generic.List<byte>();
-			for (int i = 0; i < base64.Length; i++)
-				bytes.AddRange(System.BitConverter.GetBytes(base64[i]));
+			for (int i = 0; i < scoreText.Length; i++)
+				bytes.AddRange(System.BitConverter.GetBytes(scoreText[i]));
 			using (HashAlgorithm hasher = new SHA1CryptoServiceProvider())
 				return System.BitConverter.ToString(hasher.ComputeHash(bytes.ToArray())).Replace("-", "");
 		}

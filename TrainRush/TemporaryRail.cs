@@ -16,7 +16,7 @@ namespace TrainRush
     {
         public static int Counter = 0;
 
-        public int RailBlockOffest { get { return railBlockOffset; } set { railBlockOffset = value; } }
+        public int RailBlockOffset { get { return railBlockOffset; } set { railBlockOffset = value; } }
 
         private int reservations = 0;
         private string key;

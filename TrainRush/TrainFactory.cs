@@ -190,14 +190,14 @@ namespace TrainRush
             // from this end, within 400 if it comes toward it.
             if (spawnLeftToRight)
             {
-                TrainPart egg = rail.FirstObstacleRight(float.MinValue);
-                if (egg != null && egg.RailPosition < (egg.LeftToRight ? 150 : 400)) return false;
+                TrainPart nearest = rail.FirstObstacleRight(float.MinValue);
+                if (nearest != null && nearest.RailPosition < (nearest.LeftToRight ? 150 : 400)) return false;
             }
             else
             {
                 float railDistance = rail.Length;
-                TrainPart chicken = rail.FirstObstacleLeft(float.MaxValue);
-                if (chicken != null && chicken.RailPosition > (railDistance - (chicken.LeftToRight ? 400 : 150))) return false;
+                TrainPart nearest = rail.FirstObstacleLeft(float.MaxValue);
+                if (nearest != null && nearest.RailPosition > (railDistance - (nearest.LeftToRight ? 400 : 150))) return false;
             }
             timeTillNextTrain = 3;
             return true;
@@ -241,17 +241,17 @@ namespace TrainRush
             Wagon l = addWagon(wagonTexture, destination, loco, ref trainOffset, TrainPart.TrainPartType.COALWAGON);
 
             // 0 to 2 extra short wagons.
-            int lenge = GlobalRandom.Next(3);
+            int extraWagons = GlobalRandom.Next(3);
 
             // One-off extra wagon while the score is in this range. Clearing the setting keeps it
             // from appearing again while it stays false.
-            if (environment.Score > 1337 && environment.Score < 1463 && spawnLeftToRight && Settings.Get.PointlessVariable)
+            if (environment.Score > 1337 && environment.Score < 1463 && spawnLeftToRight && Settings.Get.BonusWagonAvailable)
             {
-                Settings.Get.PointlessVariable = false;
+                Settings.Get.BonusWagonAvailable = false;
                 l = addWagon(environment.Content.Load<Texture2D>("Sprites/HupHollandHup"), destination, l, ref trainOffset, TrainPart.TrainPartType.LONGWAGON);
             }
 
-            for (int i = 0; i < lenge; i++)
+            for (int i = 0; i < extraWagons; i++)
                 l = addWagon(wagon2Texture, destination, l, ref trainOffset, TrainPart.TrainPartType.SHORTWAGON);
         }
 

@@ -69,7 +69,7 @@ namespace TrainRush
       spawner.Pulse += spawnTrain;
       AddWorldObject("spawnController", spawner);
 
-			Settings.Get.PointlessVariable = true;
+			Settings.Get.BonusWagonAvailable = true;
     }
 
     public override void Update(GameTime gameTime)
@@ -186,7 +186,7 @@ namespace TrainRush
 					}
 
 
-					int lastOffset = currentTempRail==null?-1:currentTempRail.RailBlockOffest;
+					int lastOffset = currentTempRail==null?-1:currentTempRail.RailBlockOffset;
 
 					// create new tempraildrive
 					slope = Math.Abs((dest.Position.Y - location.Position.Y) / (dest.Position.X - location.Position.X));
@@ -196,7 +196,7 @@ namespace TrainRush
 					{
 						currentTempRail = new TemporaryRail(this, "temprail" + TemporaryRail.Counter, location, dest);
 						if (lastOffset != -1)
-							currentTempRail.RailBlockOffest = lastOffset;
+							currentTempRail.RailBlockOffset = lastOffset;
 					}
 					else
 					{
