@@ -19,8 +19,6 @@ namespace TrainRush
             this.game = game;
             backgroundSprite = null;
 
-            SpriteFont h1 = content.Load<SpriteFont>("Fonts/MenuHeaderFont");
-
             MenuSize = new Vector2(150, 150);
             // Centered on screen, then raised by Offset pixels.
             MenuOffset = (this.screenManager.ScreenResolution - MenuSize) / 2 + new Vector2(0, -1 * Offset);

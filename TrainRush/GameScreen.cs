@@ -51,7 +51,7 @@ namespace TrainRush
 			cue = soundBank.GetCue("Theme");
 			// Volume is offset so the slider's zero maps to -30; music is not started at all when
 			// the setting is 0.
-			cue.SetVariable("Volume", ((float)0.36) * Settings.Get.MusicVolume - (float)30.0);
+			cue.SetVariable("Volume", 0.36f * Settings.Get.MusicVolume - 30f);
 			if (Settings.Get.MusicVolume > 0)
 			{
 				cue.Play();

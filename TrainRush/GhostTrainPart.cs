@@ -17,7 +17,7 @@ namespace TrainRush
         {
             get
             {
-                return 1;
+                return (int)TrainGameEnvironment.DrawPriorities.GHOST;
             }
         }
         public TrainPart TrainPart { get; private set; }

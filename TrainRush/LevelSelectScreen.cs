@@ -16,8 +16,6 @@ namespace TrainRush
         public LevelSelectScreen(ScreenManager sM)
             : base(sM, true, false)
         {
-            SpriteFont h1 = content.Load<SpriteFont>("Fonts/MenuHeaderFont");
-
             this.NrOfColumns = 2;
             MenuOffset = new Vector2(Offset);
             // Menu area leaves an Offset margin on every side.

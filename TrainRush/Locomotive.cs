@@ -40,7 +40,7 @@ namespace TrainRush
             this.leftToRight = leftToRight;
 
             steam = new Steam(position, environment.Content.Particle);
-            base.environment.AddWorldObject(ID + "_steam", new ParticleWorldObject(base.environment, steam, 3));
+            base.environment.AddWorldObject(ID + "_steam", new ParticleWorldObject(base.environment, steam, (int)TrainGameEnvironment.DrawPriorities.STEAM));
 
             PartType = TrainPartType.LOCO;
         }
@@ -164,7 +164,7 @@ namespace TrainRush
             if (Rail != LastRail)
             {
                 // If the train left the start of a rail, it left at the end of that rail and is not at position 0, therefor 2*. The amount left over is indicated by the RailPosition.
-                pos += (LeftToRight ? 1 : -1) * 2 * 40;
+                pos += (LeftToRight ? 1 : -1) * 2 * BezierCurve.TrainCurveRadius;
             }
             else
             {

@@ -20,7 +20,7 @@ namespace TrainRush
         INode start;
         INode end;
 
-        public override int DrawPriority { get { return 0; } }
+        public override int DrawPriority { get { return (int)TrainGameEnvironment.DrawPriorities.RAIL; } }
 
         public INode Start { get { return start; } }
 

@@ -107,7 +107,6 @@ namespace TrainRush
 			{
 				// Throws FormatException if a loaded score or time is not parseable.
 				string keyEnd = i.ToString() + "," + levelId.ToString() + "," + ((int)mode).ToString();
-				string timeString = this["hstime" + keyEnd];
 
 				highscores[i] = new Highscore(this["hsname" + keyEnd], int.Parse(this["hsscore" + keyEnd]),
 					TimeSpan.Parse("0:" + this["hstime" + keyEnd]), mode, levelId);

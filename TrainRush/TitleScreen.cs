@@ -21,7 +21,6 @@ namespace TrainRush
             // anchored to the bottom edge.
             MenuSize = new Vector2(screenManager.ScreenResolution.X - 120, 300);
             MenuOffset = new Vector2(60, screenManager.ScreenResolution.Y - MenuSize.Y);
-            SpriteFont menuFont = content.Load<SpriteFont>("Fonts/MenuHeaderFont");
 
              
             #region PlayGame

@@ -27,7 +27,7 @@ namespace TrainRush
         private double timeTillNextTrain;
         private Texture2D signalSprite;
 
-        public override int DrawPriority { get { return 4; } }
+        public override int DrawPriority { get { return (int)TrainGameEnvironment.DrawPriorities.SIGNAL; } }
         public int ID { get; private set; }
 
         /// <summary>
@@ -195,9 +195,8 @@ namespace TrainRush
             }
             else
             {
-                float railDistance = rail.Length;
                 TrainPart nearest = rail.FirstObstacleLeft(float.MaxValue);
-                if (nearest != null && nearest.RailPosition > (railDistance - (nearest.LeftToRight ? 400 : 150))) return false;
+                if (nearest != null && nearest.RailPosition > (rail.Length - (nearest.LeftToRight ? 400 : 150))) return false;
             }
             timeTillNextTrain = 3;
             return true;

@@ -19,7 +19,7 @@ namespace TrainRush
 		protected override void LoadContent()
 		{
 			// Touching the instance creates the highscore manager before any screen needs it.
-			var s = HighscoreManager.Instance;
+			_ = HighscoreManager.Instance;
 			Settings.Get.Load();
 			// Fixed 960x540 layout; factories sit at x 0 and 960, and drags are clamped between 30
 			// and 930.

@@ -118,8 +118,7 @@ namespace TrainRush
 				// the press, so a finished drag onto another train does nothing.
 				if (clickedPart != null && clickedPart.Loco == selectedLocomotive)
 				{
-					Locomotive toBeToggled = clickedPart.Loco;
-					toBeToggled.Toggle();
+					clickedPart.Loco.Toggle();
 				}
 			}
 			if (InputManager.IsLeftMouseHit() && selectedLocomotive == null)
@@ -141,8 +140,7 @@ namespace TrainRush
 					if (location == null)
 					{
 						// Push location a little forward
-						var driveThroughRail = ((TemporaryRail)selectedLocomotive.Rail).End;
-						RailNode rn = (RailNode)driveThroughRail;
+						RailNode rn = (RailNode)((TemporaryRail)selectedLocomotive.Rail).End;
 						location = new RailNode(rn.Rail, rn.RailPosition + 5);
 					}
 					PermanentRail referenceRail = null;
@@ -236,9 +234,8 @@ namespace TrainRush
       // Tries up to one random factory per factory and stops at the first one that spawns.
       for (int i = 0; i < leftFactories.Count + rightFactories.Count; i++)
       {
-        int s = GlobalRandom.Next(2);
         TrainFactory f;
-        if (s == 0)
+        if (GlobalRandom.Next(2) == 0)
         {
           f = leftFactories[GlobalRandom.Next(leftFactories.Count)];
         }

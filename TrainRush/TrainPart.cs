@@ -155,13 +155,13 @@ namespace TrainRush
 			railPosition += (LeftToRight?Speed:-Speed) * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 			// Within 40 units of the first switch the part leaves its rail and follows a curve;
 			// the null check keeps the curve from being rebuilt every frame.
-			if (distanceToSwitch() <= 40 && curve == null)
+			if (distanceToSwitch() <= BezierCurve.TrainCurveRadius && curve == null)
 			{
-				curve = BezierCurve.FromSwitch(switches.First.Value, 40, !LeftToRight);
+				curve = BezierCurve.FromSwitch(switches.First.Value, BezierCurve.TrainCurveRadius, !LeftToRight);
 				curveSwitch = switches.First.Value; // remember
 				// Start the curve as far in as the part overshot the 40-unit entry point, so fast
 				// frames do not lose distance.
-				railPosition = 40 - (float)distanceToSwitch();
+				railPosition = BezierCurve.TrainCurveRadius - (float)distanceToSwitch();
 				if (!LeftToRight)
 				{
 					// Right-to-left parts travel the curve from its end back towards zero.
@@ -185,7 +185,7 @@ namespace TrainRush
 				
 					// Leaving the curve puts the part 40 units past the switch's out position, in
 					// the driving direction, matching the 40-unit entry.
-					railPosition = curveSwitch.OutRailPosition + 40 * (LeftToRight ? 1 : -1); // on car arrival at switch
+					railPosition = curveSwitch.OutRailPosition + BezierCurve.TrainCurveRadius * (LeftToRight ? 1 : -1); // on car arrival at switch
 					// Only a switch coming off a temporary rail returns the part to a permanent
 					// rail and releases one reservation.
 					if (curveSwitch.In is TemporaryRail)

@@ -56,8 +56,8 @@ namespace TrainRush.Highscores
             this.managerState = State.LOADING;
             try
             {
-                for (int i = 0; i < 2; i++)
-                    for (int j = 0; j < 4; j++)
+                for (int i = 0; i < gameModeCount; i++)
+                    for (int j = 0; j < levelIDCount; j++)
                     {
 
                         JSONObject request = new JSONObject();
@@ -98,10 +98,9 @@ namespace TrainRush.Highscores
 
         public static void SetScore(string name, LevelFactory.GameMode gameMode, int levelID, int score, TimeSpan time)
         {
-            WaitCallback waiter = new WaitCallback(Instance.setScore);
             // Fields go in the order setScore reads them; time is cut to whole seconds, so 75.9 s
             // is sent as "75".
-            ThreadPool.QueueUserWorkItem(waiter, new string[] { name, ((int)gameMode).ToString(), levelID.ToString(), score.ToString(), ((int)time.TotalSeconds).ToString() });
+            ThreadPool.QueueUserWorkItem(Instance.setScore, new string[] { name, ((int)gameMode).ToString(), levelID.ToString(), score.ToString(), ((int)time.TotalSeconds).ToString() });
         }
 
         private void setScore(Object p)
