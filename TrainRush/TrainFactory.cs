@@ -237,7 +237,7 @@ namespace TrainRush
 
             trainOffset += locoTexture.Width / 2;
 
-            Wagon l = addWagon(wagonTexture, destination, loco, ref trainOffset, TrainPart.TrainPartType.COALWAGON);
+            Wagon lastWagon = addWagon(wagonTexture, destination, loco, ref trainOffset, TrainPart.TrainPartType.COALWAGON);
 
             // 0 to 2 extra short wagons.
             int extraWagons = GlobalRandom.Next(3);
@@ -247,11 +247,11 @@ namespace TrainRush
             if (environment.Score > 1337 && environment.Score < 1463 && spawnLeftToRight && Settings.Get.BonusWagonAvailable)
             {
                 Settings.Get.BonusWagonAvailable = false;
-                l = addWagon(environment.Content.Load<Texture2D>("Sprites/HupHollandHup"), destination, l, ref trainOffset, TrainPart.TrainPartType.LONGWAGON);
+                lastWagon = addWagon(environment.Content.Load<Texture2D>("Sprites/HupHollandHup"), destination, lastWagon, ref trainOffset, TrainPart.TrainPartType.LONGWAGON);
             }
 
             for (int i = 0; i < extraWagons; i++)
-                l = addWagon(wagon2Texture, destination, l, ref trainOffset, TrainPart.TrainPartType.SHORTWAGON);
+                lastWagon = addWagon(wagon2Texture, destination, lastWagon, ref trainOffset, TrainPart.TrainPartType.SHORTWAGON);
         }
 
         private Wagon addWagon(Texture2D texture, TrainFactory destination, TrainPart attachedTo, ref float offset, TrainPart.TrainPartType partType)
