@@ -13,7 +13,7 @@ namespace AppManager
 
         public string Header { get; set; }
 
-        public string Text { get { return string.Join(System.Environment.NewLine, lines); } }
+        public string Text { get { return string.Concat(lines.ConvertAll(line => line + System.Environment.NewLine)); } }
 
         internal IEnumerable<string> Lines { get { return lines; } }
 

@@ -30,7 +30,7 @@ namespace TrainRush.Tests
             GameHost.Run(() => { Settings.Get.OnlineScores = true; });
             // Asked for before the manager's first load has begun, the scores read as loading.
             typeof(HighscoreManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Assert.Equal("Loading highscores...", list());
+            Assert.Equal("Loading highscores..." + Environment.NewLine, list());
             HighscoreServer.Server server = new HighscoreServer.Server();
             server.Start(GameHost.ProxyPort);
             try
@@ -54,7 +54,7 @@ namespace TrainRush.Tests
             Assert.True(GameHost.WaitFor(failed));
             System.Threading.Thread.Sleep(300);
             Assert.True(GameHost.WaitFor(failed));
-            Assert.Equal("An error occured when retrieving the highscores.", list());
+            Assert.Equal("An error occured when retrieving the highscores." + Environment.NewLine, list());
             Assert.Equal("Dan", Settings.Get.GetHighScores(mode, 2)[0].Name);
         }
     }

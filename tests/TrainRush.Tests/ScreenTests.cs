@@ -168,20 +168,29 @@ namespace TrainRush.Tests
                 Settings.Get.ShowTutorial = false;
                 Settings.Get.OnlineScores = false;
                 Settings.Get.SetHighScores(LevelFactory.GameMode.NORMAL, 2, table(90, 70, 50));
-                TrainGameEnvironment environment = LevelFactory.Create(5, 2, LevelFactory.GameMode.NORMAL);
-                environment.IncreaseScore(80);
-                GameScreen game = new GameScreen(GameHost.Screens, environment);
-                GameHost.Screens.AddScreen(game);
-                EnterHighScoreScreen entry = new EnterHighScoreScreen(GameHost.Screens, game);
-                GameHost.Screens.AddScreen(entry);
+                Func<int, (GameScreen, EnterHighScoreScreen)> open = score =>
+                {
+                    TrainGameEnvironment environment = LevelFactory.Create(5, 2, LevelFactory.GameMode.NORMAL);
+                    environment.IncreaseScore(score);
+                    GameScreen round = new GameScreen(GameHost.Screens, environment);
+                    GameHost.Screens.AddScreen(round);
+                    EnterHighScoreScreen screen = new EnterHighScoreScreen(GameHost.Screens, round);
+                    GameHost.Screens.AddScreen(screen);
+                    return (round, screen);
+                };
+                Action<EnterHighScoreScreen, int> boxOnRow = (screen, row) =>
+                {
+                    ParagraphList list = GameHost.Private<ParagraphList>(screen, "text");
+                    float y = list.Position.Y + row * list.Font.LineSpacing + 26
+                        + GameHost.Private<Microsoft.Xna.Framework.Graphics.SpriteFont>(list, "headerFont").MeasureString("New highscore!").Y;
+                    Assert.InRange(GameHost.Private<MenuItemTextbox>(screen, "tbHSName").Position.Y, y - 5, y + 5);
+                };
+                var (game, entry) = open(80);
 
                 // The text box sits on the blank row reserved under 90.
                 ParagraphList text = GameHost.Private<ParagraphList>(entry, "text");
-                MenuItemTextbox box = GameHost.Private<MenuItemTextbox>(entry, "tbHSName");
                 Assert.Equal(new[] { "P0: 90", "", "P1: 70" }, text[0].Text.Split(System.Environment.NewLine).Take(3));
-                float rowOne = text.Position.Y + text.Font.LineSpacing + 26
-                    + GameHost.Private<Microsoft.Xna.Framework.Graphics.SpriteFont>(text, "headerFont").MeasureString("New highscore!").Y;
-                Assert.InRange(box.Position.Y, rowOne - 5, rowOne + 5);
+                boxOnRow(entry, 1);
 
                 GameHost.Press(Keys.Enter);
                 Assert.Same(entry, GameHost.Top);
@@ -194,6 +203,15 @@ namespace TrainRush.Tests
                 Assert.DoesNotContain(game, GameHost.Stack);
                 Assert.Equal(new[] { "P0", "Bob", "P1", "P2", "" },
                     Settings.Get.GetHighScores(LevelFactory.GameMode.NORMAL, 2).Take(5).Select(h => h.Name));
+
+                // A score under the last of a full table gets the row after the last one.
+                Settings.Get.SetHighScores(LevelFactory.GameMode.NORMAL, 2, table(90, 80, 70, 60, 50, 40, 30, 20, 10, 5));
+                (game, entry) = open(3);
+                boxOnRow(entry, 10);
+                GameHost.Press(Keys.C);
+                GameHost.Press(Keys.Enter);
+                Assert.DoesNotContain(entry, GameHost.Stack);
+                Assert.DoesNotContain(game, GameHost.Stack);
             });
         }
 
@@ -208,7 +226,7 @@ namespace TrainRush.Tests
                 Settings.Get.SetHighScores(LevelFactory.GameMode.NORMAL, 1, table(60, 40));
                 GameHost.Choose(1);
                 HighscoreScreen screen = Assert.IsType<HighscoreScreen>(GameHost.Top);
-                Func<string[]> lines = () => GameHost.Private<ParagraphList>(screen, "text")[0].Text.Split(System.Environment.NewLine);
+                Func<string[]> lines = () => GameHost.Private<ParagraphList>(screen, "text")[0].Text.Split(System.Environment.NewLine)[..^1];
                 Assert.Equal(new[] { "P0: 90", "0" }, lines().Take(2));
 
                 // Back, game mode, level, Reset highscores
